@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace CV.WebServer.Extensions
+{
+    public static class Extensions
+    {
+        /// <summary>
+        /// Strips prefix from the start of path in place and returns true; leaves path unchanged
+        /// and returns false when it does not start with prefix. The StartsWith check is
+        /// culture-sensitive.
+        /// </summary>
+        public static bool RemovePrefixForPath(string prefix, ref string path)
+        {
+            if (path.StartsWith(prefix))
+            {
+                path = path.Remove(0, prefix.Length);
+                return true;
+            }
+
+            return false;
+        }
+    }
+}
