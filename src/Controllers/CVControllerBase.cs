@@ -445,7 +445,7 @@ namespace CV.WebServer.Controllers
         {
             return context?.Request?.Scheme + "://" +
                    context?.Request?.Host.ToUriComponent() +
-                   context?.Request?.PathBase;
+                   context?.Request?.PathBase.ToUriComponent();
         }
 
         #region *** Passing Messages to the Backend Defaults to Websession Check ***

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace CV.WebServer.Extensions
 {
@@ -19,6 +20,16 @@ namespace CV.WebServer.Extensions
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// The value that valueSelector reads from the type's TAttribute, or default when the type
+        /// has no such attribute.
+        /// </summary>
+        public static TValue GetAttributeValue<TAttribute, TValue>(this Type type, Func<TAttribute, TValue> valueSelector) where TAttribute : Attribute
+        {
+            var attribute = type.GetCustomAttribute<TAttribute>(true);
+            return attribute != null ? valueSelector(attribute) : default;
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace CV.WebServer.Services
+{
+    public enum Severity
+    {
+        Info,
+        Warning,
+        Error
+    }
+}
