@@ -18,6 +18,8 @@ builder.Services.AddSingleton<ICVManagedLoggerService, CVManagedLoggerService>()
 builder.Services.AddSingleton<IWebSessionInfoService, WebSessionInfoService>();
 builder.Services.AddSingleton<IXMLMessageHelperService, XMLMessageHelperService>();
 builder.Services.AddSingleton<IBackendProcessorService, BackendProcessorService>();
+builder.Services.AddScoped<ICVAuthDbContext, CVAuthDbContext>();
+builder.Services.AddScoped<ICVMCCDbContext, CVMCCDbContext>();
 
 var app = builder.Build();
 
@@ -43,6 +45,7 @@ app.Use(async (context, next) =>
     await next();
 });
 
+app.UseMiddleware<SignInMiddleware>();
 app.MapControllers();
 
 app.Run();

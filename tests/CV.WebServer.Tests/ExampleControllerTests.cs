@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -6,19 +7,48 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using CV.WebServer.Services;
 using CV.WebServer.Stubs;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.TestHost;
+using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
 using XmlManagedMsg;
 using Xunit;
 
 namespace CV.WebServer.Tests
 {
-    public class ExampleControllerTests : IClassFixture<WebApplicationFactory<Program>>
+    /// <summary>
+    /// The server on a temporary database made from stubs/commserv.sql.
+    /// </summary>
+    public class CommServFactory : WebApplicationFactory<Program>
     {
+        private readonly string _database = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".db");
+
+        public CommServFactory()
+        {
+            using var connection = new SqliteConnection("Data Source=" + _database);
+            connection.Open();
+            using var command = connection.CreateCommand();
+            command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "commserv.sql"));
+            command.ExecuteNonQuery();
+        }
+
+        protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseSetting("ConnectionStrings:CommServ", "Data Source=" + _database);
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            File.Delete(_database);
+        }
+    }
+
+    public class ExampleControllerTests : IClassFixture<CommServFactory>
+    {
+        private const string KnownGuid = "8a2d6f3b-4c1e-4b9a-a7d5-0e3f9c2b1a68";
+
         private readonly WebApplicationFactory<Program> _factory;
 
-        public ExampleControllerTests(WebApplicationFactory<Program> factory)
+        public ExampleControllerTests(CommServFactory factory)
         {
             _factory = factory;
         }
@@ -71,6 +101,29 @@ namespace CV.WebServer.Tests
         }
 
         [Fact]
+        public async Task Credentials_FromHeaders_AndANoLoginIs400()
+        {
+            var (status, body) = await Get("/Example/Credentials", ("login", "me"), ("password", "pw"), ("domainName", "dom"));
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal("me", (string)body["login"]);
+            Assert.Equal("dom", (string)body["domain"]);
+
+            (status, body) = await Get("/Example/Credentials", ("password", "pw"));
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Equal("Credentials error: expected 'login' value not provided.", (string)body["errorMessage"]);
+        }
+
+        [Fact]
+        public async Task Credentials_ById_OnlyForTheSignedInUserItBelongsTo()
+        {
+            var (_, body) = await Get("/Example/Credentials", ("Authtoken", "alice-token"), ("credentialId", "10"), ("login", "me"), ("password", "pw"));
+            Assert.Equal("alice-cm", (string)body["login"]);
+
+            (_, body) = await Get("/Example/Credentials", ("Authtoken", "alice-token"), ("credentialId", "20"), ("login", "me"), ("password", "pw"));
+            Assert.Equal("me", (string)body["login"]);
+        }
+
+        [Fact]
         public async Task Filter_KeepsEveryFqValue_AndIsFlaggedOnlyWithoutParameters()
         {
             var (_, body) = await Get("/Example/Filter?fq=a&fq=b&limit=10");
@@ -106,6 +159,23 @@ namespace CV.WebServer.Tests
             (status, body) = await Post("/Example/Entity", contentType, missingGuid);
             Assert.Equal(HttpStatusCode.BadRequest, status);
             Assert.Equal("The following data is missing from the input: [EntityRequest/clientGUID] ", (string)body["errorMessage"]);
+        }
+
+        [Fact]
+        public async Task MCCTransformXml_SetsTheIdOfAKnownGuid_OnlyWithItsHeader()
+        {
+            var mcc = ("MCCTransformXml", "true");
+            var (_, body) = await Post("/Example/Entity", "application/json", $"{{\"clientName\":\"acme\",\"clientGUID\":\"{KnownGuid}\"}}", mcc);
+            Assert.Equal(101, (int)body["clientId"]);
+
+            (_, body) = await Post("/Example/Message", "application/xml", $"<EntityRequest><clientName>acme</clientName><clientGUID>{KnownGuid}</clientGUID></EntityRequest>", mcc);
+            Assert.Equal(101, (int)body["clientId"]);
+
+            (_, body) = await Post("/Example/Entity", "application/json", "{\"clientName\":\"acme\",\"clientGUID\":\"unknown\",\"clientId\":5}", mcc);
+            Assert.Equal(5, (int)body["clientId"]);
+
+            (_, body) = await Post("/Example/Entity", "application/json", $"{{\"clientName\":\"acme\",\"clientGUID\":\"{KnownGuid}\"}}");
+            Assert.Equal(0, (int)body["clientId"]);
         }
 
         private class FailingBackend : BackendProcessorService, IBackendProcessorService
