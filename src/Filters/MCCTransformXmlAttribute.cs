@@ -21,7 +21,8 @@ namespace CV.WebServer.Filters
 
         /// <summary>
         /// Only acts when the MCCTransformXml header parses as true. The [FromBody] argument's
-        /// entity GUIDs are then replaced by entity IDs before the action runs.
+        /// entity GUIDs are then replaced by entity IDs before the action runs; a conversion that
+        /// fails is logged and fails the request, so the action never runs on the GUIDs.
         /// </summary>
         public override void OnActionExecuting(ActionExecutingContext context)
         {
@@ -79,6 +80,7 @@ namespace CV.WebServer.Filters
             catch (Exception ex)
             {
                 logger.Write(Severity.Error, ex);
+                throw;
             }
 
         ExitFilter:

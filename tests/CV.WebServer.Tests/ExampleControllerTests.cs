@@ -171,6 +171,10 @@ namespace CV.WebServer.Tests
             (_, body) = await Post("/Example/Message", "application/xml", $"<EntityRequest><clientName>acme</clientName><clientGUID>{KnownGuid}</clientGUID></EntityRequest>", mcc);
             Assert.Equal(101, (int)body["clientId"]);
 
+            // A string body is converted as XML only: JSON fails the request rather than running on the GUID.
+            var (status, _) = await Post("/Example/Message", "application/json", $"{{\"EntityRequest\":{{\"clientGUID\":\"{KnownGuid}\"}}}}", mcc);
+            Assert.Equal(HttpStatusCode.InternalServerError, status);
+
             (_, body) = await Post("/Example/Entity", "application/json", "{\"clientName\":\"acme\",\"clientGUID\":\"unknown\",\"clientId\":5}", mcc);
             Assert.Equal(5, (int)body["clientId"]);
 
