@@ -460,9 +460,7 @@ namespace CV.WebServer.Controllers
             [CallerMemberName] string __lM = "",
             [CallerLineNumber] int __lN = 0)
         {
-            var status = CommServRef.HandleMessage(request, userId, localeId, __lM, __lN);
-            int returnCode = status.returnCode;
-            ProcessingInfoBase response = status.response;
+            var (returnCode, response) = CommServRef.HandleMessage(request, userId, localeId, __lM, __lN);
             if (returnCode != 0)
             {
                 throw new BackendProcessException(BackendProcessException.ErrorType.InvalidResponse,
@@ -478,9 +476,7 @@ namespace CV.WebServer.Controllers
             [CallerMemberName] string __lM = "",
             [CallerLineNumber] int __lN = 0)
         {
-            var status = CommServRef.HandleMessage(request, expectedResponse, userId, localeId, __lM, __lN);
-            int returnCode = status.returnCode;
-            ProcessingInfoBase response = status.response;
+            var (returnCode, response) = CommServRef.HandleMessage(request, expectedResponse, userId, localeId, __lM, __lN);
 
             if (returnCode != 0)
             {
@@ -497,9 +493,7 @@ namespace CV.WebServer.Controllers
             [CallerMemberName] string __lM = "",
             [CallerLineNumber] int __lN = 0)
         {
-            var status = CommServRef.HandleMessage(request, expectedResponse1, expectedResponse2, userId, localeId, __lM, __lN);
-            int returnCode = status.returnCode;
-            ProcessingInfoBase response = status.response;
+            var (returnCode, response) = CommServRef.HandleMessage(request, expectedResponse1, expectedResponse2, userId, localeId, __lM, __lN);
 
             if (returnCode != 0)
             {
@@ -518,9 +512,7 @@ namespace CV.WebServer.Controllers
             [CallerMemberName] string __lM = "",
             [CallerLineNumber] int __lN = 0)
         {
-            var status = CommServRef.HandleMessage(request, expectedResponses, userId, localeId, __lM, __lN);
-            int returnCode = status.returnCode;
-            ProcessingInfoBase response = status.response;
+            var (returnCode, response) = CommServRef.HandleMessage(request, expectedResponses, userId, localeId, __lM, __lN);
 
             if (returnCode != 0)
             {
@@ -601,10 +593,7 @@ namespace CV.WebServer.Controllers
             {
                 reqXML = GetReqXmlString(reqXML);
 
-                Type messageClass;
-                var pim = XmlHelper.ConvertToObject(reqXML, out messageClass);
-
-                return pim;
+                return XmlHelper.ConvertToObject(reqXML, out _);
             }
 
             return null;
