@@ -30,7 +30,6 @@ namespace CV.WebServer.Filters
         public override void OnActionExecuting(ActionExecutingContext context)
         {
             ICVManagedLoggerService logger = context.HttpContext.RequestServices.GetService<ICVManagedLoggerService>();
-            IWebSessionInfoService _webSessionInfo = context.HttpContext.RequestServices.GetService<IWebSessionInfoService>();
 
             StringBuilder missingFields = new StringBuilder("");
 
@@ -100,9 +99,7 @@ namespace CV.WebServer.Filters
                         System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                         xmlDoc.LoadXml(request);
 
-                        // Despite its name, this flag stays true only while every field is
-                        // present; any missing field sets it to false.
-                        var missingRequired = true;
+                        var allFieldsPresent = true;
 
                         // Every field is checked rather than stopping at the first miss, so the
                         // response lists all missing XPaths, e.g. "[a/b] [c] ".
@@ -112,7 +109,7 @@ namespace CV.WebServer.Filters
 
                             if (element == null)
                             {
-                                missingRequired = false;
+                                allFieldsPresent = false;
                                 missingFields.Append("[" + reqField + "] ");
 
                                 logger.Write(Severity.Error, reqField + " data is missing in the input xml/json");
@@ -121,7 +118,7 @@ namespace CV.WebServer.Filters
                         }
 
                         //No missing field
-                        if (missingRequired)
+                        if (allFieldsPresent)
                         {
                             goto ExitFilter;
                         }

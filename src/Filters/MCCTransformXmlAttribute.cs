@@ -28,7 +28,6 @@ namespace CV.WebServer.Filters
         {
             bool transformXml;
             ICVManagedLoggerService logger = context.HttpContext.RequestServices.GetService<ICVManagedLoggerService>();
-            IWebSessionInfoService _webSessionInfo = context.HttpContext.RequestServices.GetService<IWebSessionInfoService>();
 
             try
             {
